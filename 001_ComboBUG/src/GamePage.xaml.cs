@@ -104,7 +104,7 @@ namespace ComboBUG
             
             listagemElementos_paraRemover = new List<UserControlElemento>();
 
-            BitmapImage image = new BitmapImage(new Uri("/ComboBUG;component/Media/Images/fundo3.jpg"));
+            BitmapImage image = new BitmapImage(new Uri("/ComboBUG;component/Media/Images/fundo3.jpg", UriKind.Relative));
         }
 
         /// <summary>
