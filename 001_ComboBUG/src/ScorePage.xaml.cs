@@ -118,14 +118,14 @@ namespace ComboBUG
                 MessageBox.Show("Sorry! Facebook's server is not available, check your internet connection and try again!");
             }
 
-            // After either outcome the score view returns, but NewGame stays collapsed.
+            // After either outcome the score view returns, New game included.
             if (facebookShare.isCompleted || facebookShare.timeout)
             {
                 lblLevel.Visibility = Visibility.Visible;
                 lblScore.Visibility = Visibility.Visible;
                 labelLevel.Visibility = Visibility.Visible;
                 btShare.Visibility = Visibility.Visible;
-                NewGame.Visibility = Visibility.Collapsed;
+                NewGame.Visibility = Visibility.Visible;
             }
         }
 
