@@ -53,7 +53,6 @@ namespace Facebook
     {
         public bool IsSuccess { get; private set; }
         public string AccessToken { get; private set; }
-        public string Error { get; private set; }
 
         /// <summary>True only for the login-success address: with a token it is a success, with an error it is not.</summary>
         public static bool TryParse(Uri uri, out FacebookOAuthResult result)
@@ -67,7 +66,7 @@ namespace Facebook
             values.TryGetValue("access_token", out token);
             values.TryGetValue("error", out error);
             if (token == null && error == null) return false;
-            result = new FacebookOAuthResult { AccessToken = token, Error = error, IsSuccess = token != null };
+            result = new FacebookOAuthResult { AccessToken = token, IsSuccess = token != null };
             return true;
         }
     }

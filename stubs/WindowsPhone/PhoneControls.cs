@@ -65,7 +65,6 @@ namespace Microsoft.Phone.Controls
         internal static readonly Dictionary<string, Func<Uri, Uri>> Servers = new Dictionary<string, Func<Uri, Uri>>();
 
         public bool IsScriptEnabled { get; set; }
-        public Uri Source { get; private set; }
         public event EventHandler<NavigationEventArgs> Navigated;
         public event EventHandler<NavigationFailedEventArgs> NavigationFailed;
 
@@ -80,8 +79,8 @@ namespace Microsoft.Phone.Controls
                     if (NavigationFailed != null) NavigationFailed(this, new NavigationFailedEventArgs(uri, new System.Net.WebException("No network")));
                     return;
                 }
-                Source = server(uri);
-                if (Navigated != null) Navigated(this, new NavigationEventArgs(null, Source));
+                Uri landed = server(uri);
+                if (Navigated != null) Navigated(this, new NavigationEventArgs(null, landed));
             });
         }
     }

@@ -23,7 +23,6 @@ namespace System.Windows
 
     public enum Visibility { Visible, Collapsed }
     public enum VerticalAlignment { Top, Center, Bottom, Stretch }
-    public enum HorizontalAlignment { Left, Center, Right, Stretch }
 
     public class RoutedEventArgs : EventArgs
     {
@@ -89,7 +88,6 @@ namespace System.Windows
         public string Name { get; set; }
         public object Tag { get; set; }
         public VerticalAlignment VerticalAlignment { get; set; }
-        public HorizontalAlignment HorizontalAlignment { get; set; }
         public ResourceDictionary Resources { get; } = new ResourceDictionary();
         public event RoutedEventHandler Loaded;
         internal bool IsLoaded;
@@ -129,25 +127,15 @@ namespace System.Windows
         }
 
         public double Value { get; private set; }
-        public bool IsAuto { get; private set; }
-        public bool IsStar { get; private set; }
-
-        public static GridLength Auto
-        {
-            get { return new GridLength { IsAuto = true }; }
-        }
 
         internal static GridLength Parse(string text)
         {
-            if (text == "Auto") return Auto;
-            if (text.EndsWith("*"))
-                return new GridLength { IsStar = true, Value = text == "*" ? 1 : double.Parse(text.TrimEnd('*'), Globalization.CultureInfo.InvariantCulture) };
             return new GridLength(double.Parse(text, Globalization.CultureInfo.InvariantCulture));
         }
 
         public override string ToString()
         {
-            return IsAuto ? "Auto" : IsStar ? Value + "*" : Value.ToString(Globalization.CultureInfo.InvariantCulture);
+            return Value.ToString(Globalization.CultureInfo.InvariantCulture);
         }
     }
 
@@ -163,8 +151,6 @@ namespace System.Windows
 
     public class ApplicationUnhandledExceptionEventArgs : EventArgs
     {
-        public Exception ExceptionObject { get; set; }
-        public bool Handled { get; set; }
     }
 
     public partial class Application
@@ -261,19 +247,11 @@ namespace System.Windows.Controls
 
     public class Grid : Panel
     {
-        static readonly Runtime.CompilerServices.ConditionalWeakTable<UIElement, object> rows = new Runtime.CompilerServices.ConditionalWeakTable<UIElement, object>();
-
         public Collection<RowDefinition> RowDefinitions { get; } = new Collection<RowDefinition>();
 
+        /// <summary>A row only places an element on screen, and nothing is drawn here.</summary>
         public static void SetRow(UIElement element, int value)
         {
-            rows.AddOrUpdate(element, value);
-        }
-
-        public static int GetRow(UIElement element)
-        {
-            object row;
-            return rows.TryGetValue(element, out row) ? (int)row : 0;
         }
     }
 
@@ -429,11 +407,6 @@ namespace System.Windows.Navigation
             return frame.Navigate(source);
         }
 
-        public void GoBack()
-        {
-            frame.GoBack();
-        }
-
         public JournalEntry RemoveBackEntry()
         {
             if (!frame.CanGoBack) throw new InvalidOperationException("The back stack is empty.");
@@ -482,7 +455,6 @@ namespace System.Windows.Navigation
 
         public Uri Uri { get; private set; }
         public Exception Exception { get; private set; }
-        public bool Handled { get; set; }
     }
 
     public delegate void NavigationFailedEventHandler(object sender, NavigationFailedEventArgs e);
@@ -559,11 +531,6 @@ namespace System.Windows.Threading
         public event EventHandler Tick;
         internal TimeSpan Due;
         internal long Order;
-
-        public bool IsEnabled
-        {
-            get { return Device.Timers.Contains(this); }
-        }
 
         public void Start()
         {
