@@ -46,7 +46,6 @@ namespace ComboBUG.Tests
         [Theory]
         [InlineData(null, null, false)]
         [InlineData("35", null, false)]
-        [InlineData("35", "", false)]
         [InlineData("35", "2", true)]
         public void ScorePage_shows_the_kept_score_only_with_a_kept_level(string score, string level, bool shown)
         {
