@@ -35,6 +35,7 @@ namespace System.Windows
         public Visibility Visibility { get; set; }
         public event MouseButtonEventHandler MouseLeftButtonDown;
         internal UIElement VisualParent;
+        internal bool IsLoaded;
 
         internal virtual IEnumerable<UIElement> VisualChildren
         {
@@ -55,26 +56,20 @@ namespace System.Windows
             UIElement element = child as UIElement;
             if (element == null) return;
             element.VisualParent = parent;
-            FrameworkElement owner = parent as FrameworkElement;
-            if (owner != null && owner.IsLoaded) element.RaiseLoaded();
+            if (parent.IsLoaded) element.RaiseLoaded();
         }
 
         internal void RaiseLoaded()
         {
-            FrameworkElement self = this as FrameworkElement;
-            if (self != null)
-            {
-                if (self.IsLoaded) return;
-                self.IsLoaded = true;
-                self.RaiseLoadedEvent();
-            }
+            if (IsLoaded) return;
+            IsLoaded = true;
+            if (this is FrameworkElement) ((FrameworkElement)this).RaiseLoadedEvent();
             foreach (UIElement child in VisualChildren.ToList()) child.RaiseLoaded();
         }
 
         internal void Unload()
         {
-            FrameworkElement self = this as FrameworkElement;
-            if (self != null) self.IsLoaded = false;
+            IsLoaded = false;
             foreach (UIElement child in VisualChildren) child.Unload();
         }
     }
@@ -90,7 +85,6 @@ namespace System.Windows
         public VerticalAlignment VerticalAlignment { get; set; }
         public ResourceDictionary Resources { get; } = new ResourceDictionary();
         public event RoutedEventHandler Loaded;
-        internal bool IsLoaded;
         /// <summary>The x:Name scope of a XAML root, in the order of the XAML.</summary>
         internal Dictionary<string, object> NameScope;
 
@@ -338,9 +332,15 @@ namespace System.Windows.Controls
 
         public void GoBack()
         {
+            JournalEntry entry = RemoveBackEntry();
+            Show(entry.Page, entry.Source);
+        }
+
+        internal JournalEntry RemoveBackEntry()
+        {
             JournalEntry entry = BackStack[BackStack.Count - 1];
             BackStack.RemoveAt(BackStack.Count - 1);
-            Show(entry.Page, entry.Source);
+            return entry;
         }
 
         void Go(Uri uri)
@@ -410,9 +410,7 @@ namespace System.Windows.Navigation
         public JournalEntry RemoveBackEntry()
         {
             if (!frame.CanGoBack) throw new InvalidOperationException("The back stack is empty.");
-            JournalEntry entry = frame.BackStack[frame.BackStack.Count - 1];
-            frame.BackStack.RemoveAt(frame.BackStack.Count - 1);
-            return entry;
+            return frame.RemoveBackEntry();
         }
     }
 
