@@ -58,11 +58,12 @@ namespace ComboBUG
         }
 
         /// <summary>
-        /// Starts the image animation and builds level 1. The game-over timer only gets its
-        /// settings here; ContinuaJogo starts it.
+        /// Starts the image animation and builds level 1, once: Loaded fires again when the page
+        /// is returned to. The game-over timer only gets its settings here; ContinuaJogo starts it.
         /// </summary>
         private void MainPage_Loaded(object sender, RoutedEventArgs e)
         {
+            Loaded -= this.MainPage_Loaded;
             //Criar Animação na Imagem precionada no UserControl.
             timer_image_animation.Interval = TimeSpan.FromMilliseconds(250);
             timer_image_animation.Tick += timer_image_animation_Tick;
@@ -251,11 +252,13 @@ namespace ComboBUG
                         filename = "Media/audio/GameOver.wav";
                     }
 
-                    var stream = TitleContainer.OpenStream(filename);
-                    // XNA SoundEffect needs FrameworkDispatcher.Update to be pumped;
-                    // XnaFrameworkDispatcherService does that.
-                    var effect = SoundEffect.FromStream(stream);
-                    effect.Play();
+                    using (var stream = TitleContainer.OpenStream(filename))
+                    {
+                        // XNA SoundEffect needs FrameworkDispatcher.Update to be pumped;
+                        // XnaFrameworkDispatcherService does that.
+                        var effect = SoundEffect.FromStream(stream);
+                        effect.Play();
+                    }
                 }
                 catch (InvalidOperationException e)
                 {
@@ -607,8 +610,7 @@ namespace ComboBUG
                 i_pontos = count_itens_removidos;
                 if (count_itens_removidos > 7)
                     PlayBeep(3);
-
-                if (count_itens_removidos == 7)
+                else if (count_itens_removidos == 7)
                     PlayBeep(2);
                 else
                     PlayBeep(1);
@@ -626,8 +628,7 @@ namespace ComboBUG
 
                 if (count_itens_removidos > 5)
                     PlayBeep(3);
-
-                if (count_itens_removidos <= 5 && count_itens_removidos >= 3)
+                else if (count_itens_removidos <= 5 && count_itens_removidos >= 3)
                     PlayBeep(2);
                 else
                     PlayBeep(1);
@@ -658,7 +659,8 @@ namespace ComboBUG
             }
             else
             {
-                e.Cancel = false;
+                // The Back key's own navigation is cancelled too, so that only this one runs.
+                e.Cancel = true;
                 NavigationService.Navigate(new Uri(string.Format("/MainPage.xaml", string.Empty), UriKind.Relative));
             }
         }

@@ -80,7 +80,7 @@ namespace ComboBUG.Tests
 
             string shown = phone.Run("tap WrapPanelPrincipal 0") + phone.Run("wait 1999");
 
-            Assert.Equal(new[] { "ten.wav", "one.wav", "GameOver.wav" }, Sounds(shown));
+            Assert.Equal(new[] { "ten.wav", "GameOver.wav" }, Sounds(shown));
             Assert.IsType<GamePage>(phone.Page);
             phone.Run("wait 1");
             Assert.IsType<GameOver>(phone.Page);
@@ -103,6 +103,10 @@ namespace ComboBUG.Tests
             Device.Answer = (caption, text) => true;
             phone.Run("tap btRestart");
             Assert.NotSame(first, phone.Page);
+            Assert.Equal(35, phone.Pieces().Count);
+            // The first game's page, returned to as the frame goes back, keeps its one board.
+            ((App)System.Windows.Application.Current).RootFrame.GoBack();
+            Assert.Same(first, phone.Page);
             Assert.Equal(35, phone.Pieces().Count);
             string shown = phone.Run("back");
             Assert.Contains("Do you really want to exit?", shown);
@@ -139,10 +143,10 @@ namespace ComboBUG.Tests
         [Theory]
         [InlineData(1, 2, 2, "one.wav")]
         [InlineData(1, 7, 7, "two.wav")]
-        [InlineData(1, 8, 8, "ten.wav one.wav")]
+        [InlineData(1, 8, 8, "ten.wav")]
         [InlineData(2, 2, 4, "one.wav")]
         [InlineData(2, 3, 9, "two.wav")]
-        [InlineData(2, 6, 30, "ten.wav one.wav")]
+        [InlineData(2, 6, 30, "ten.wav")]
         public void Each_combo_size_scores_and_sounds_by_its_band(int level, int size, int points, string sounds)
         {
             Phone phone = Play.Phone();
