@@ -47,6 +47,7 @@ namespace ComboBUG
             {
                 btshare.Content = "Processing...";
                 time_button_share.Interval = TimeSpan.FromMilliseconds(250);
+                time_button_share.Tick -= new EventHandler(time_button_share_Tick);
                 time_button_share.Tick += new EventHandler(time_button_share_Tick);
                 time_button_share.Start();
                 facebookShare = new Helpers.FacebookShare(

@@ -90,6 +90,7 @@ namespace ComboBUG
             {
                 btShare.Content = "Processing...";
                 time_button_share.Interval = TimeSpan.FromMilliseconds(250);
+                time_button_share.Tick -= new EventHandler(time_button_share_Tick);
                 time_button_share.Tick += new EventHandler(time_button_share_Tick);
                 time_button_share.Start();
                 facebookShare = new Helpers.FacebookShare(
@@ -136,8 +137,10 @@ namespace ComboBUG
 
         protected override void OnBackKeyPress(CancelEventArgs e)
         {
-            // Goes forward to MainPage, whose Loaded handler empties the back stack.
+            // Goes forward to MainPage, whose Loaded handler empties the back stack. Cancelling
+            // stops the default back action, so this is the only navigation.
             this.NavigationService.Navigate(new Uri(string.Format("/MainPage.xaml"), UriKind.Relative));
+            e.Cancel = true;
         }
     }
 }

@@ -30,7 +30,7 @@ namespace Helpers
 
         /// <summary>
         /// Login starts as soon as the object is built. isCompleted turns true after the post, and
-        /// timeout turns true after 4 seconds without a page load.
+        /// timeout turns true after 4 seconds without a page load or when the login is refused.
         /// </summary>
         public FacebookShare(WebBrowser browser, string link, string title, string description, string image)
         {
@@ -55,6 +55,7 @@ namespace Helpers
             // Once this is set, every later callback returns without acting.
             timeout = true;
             timeoutTimer.Stop();
+            browserAuth.Navigated -= FacebookLoginBrowser_Navigated;
         }
 
         private void LoginToFacebook()
@@ -80,7 +81,7 @@ namespace Helpers
             timeoutTimer.Stop();
 
             // Pages that are not an OAuth redirect are shown so the user can log in. A refused
-            // login hides the browser.
+            // login hides the browser and ends the share as a timeout does.
             if (FacebookOAuthResult.TryParse(e.Uri, out oauthResult))
             {
                 if (oauthResult.IsSuccess)
@@ -95,6 +96,8 @@ namespace Helpers
                 else
                 {
                     browserAuth.Visibility = Visibility.Collapsed;
+                    timeout = true;
+                    browserAuth.Navigated -= FacebookLoginBrowser_Navigated;
                 }
             }
             else

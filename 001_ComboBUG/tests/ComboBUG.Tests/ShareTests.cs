@@ -53,7 +53,7 @@ namespace ComboBUG.Tests
         }
 
         [Fact]
-        public void Sharing_with_no_network_times_out_with_the_sorry_message()
+        public void Sharing_with_no_network_or_a_refused_sign_in_ends_with_the_sorry_message()
         {
             Phone phone = Play.Phone();
             phone.ToGameOver();
@@ -61,6 +61,19 @@ namespace ComboBUG.Tests
 
             string shown = phone.Run("tap btshare") + phone.Run("wait 4500");
 
+            Assert.Contains("Sorry! Facebook's server is not available", shown);
+            Assert.Equal("Share your score on Facebook", phone.Find<Button>("btshare").Content);
+
+            phone.Run("network on");
+            Helpers.FacebookShare.AppId = "";
+            try
+            {
+                shown = phone.Run("tap btshare") + phone.Run("wait 250");
+            }
+            finally
+            {
+                Helpers.FacebookShare.AppId = "YOUR_FACEBOOK_APP_ID";
+            }
             Assert.Contains("Sorry! Facebook's server is not available", shown);
             Assert.Equal("Share your score on Facebook", phone.Find<Button>("btshare").Content);
             Assert.Empty(FacebookClient.Feed);
