@@ -19,6 +19,10 @@ namespace WindowsPhoneGameCores
         /// called.
         /// </summary>
         static bool ic_clicado = false;
+        /// <summary>
+        /// One generator for every piece: new ones made in quick succession share a seed.
+        /// </summary>
+        static Random random = new Random();
         
         public UserControlElemento()
         {
@@ -126,14 +130,14 @@ namespace WindowsPhoneGameCores
             else if (numero == 6) { nome = "/WindowsPhoneGameCores;component/Media/Images/rosa1.png"; }
             else if (numero == 7) { nome = "/WindowsPhoneGameCores;component/Media/Images/colorida1.png"; }
             else if (numero == 8) { nome = "/WindowsPhoneGameCores;component/Media/Images/aranha1.png"; }
-            else if (numero == 22){ Random random = new Random(); int num_ = random.Next(1, 3); if (num_ == 1) { nome = "/WindowsPhoneGameCores;component/Media/Images/vermelha2.png"; } if (num_ == 2) { nome = "/WindowsPhoneGameCores;component/Media/Images/vermelha1.png"; } }
-            else if (numero == 32) { Random random = new Random(); int num_ = random.Next(1, 3); if (num_ == 1) { nome = "/WindowsPhoneGameCores;component/Media/Images/azul2.png"; } if (num_ == 2) { nome = "/WindowsPhoneGameCores;component/Media/Images/azul1.png"; } }
-            else if (numero == 42) { Random random = new Random(); int num_ = random.Next(1, 3); if (num_ == 1) { nome = "/WindowsPhoneGameCores;component/Media/Images/amarela2.png"; } if (num_ == 2) { nome = "/WindowsPhoneGameCores;component/Media/Images/amarela1.png"; } }
-            else if (numero == 52) { Random random = new Random(); int num_ = random.Next(1, 3); if (num_ == 1) { nome = "/WindowsPhoneGameCores;component/Media/Images/verde2.png"; } if (num_ == 2) { nome = "/WindowsPhoneGameCores;component/Media/Images/verde1.png"; } }
-            else if (numero == 62) { Random random = new Random(); int num_ = random.Next(1, 3); if (num_ == 1) { nome = "/WindowsPhoneGameCores;component/Media/Images/roxa2.png"; } if (num_ == 2) { nome = "/WindowsPhoneGameCores;component/Media/Images/roxa1.png"; } }
-            else if (numero == 72) { Random random = new Random(); int num_ = random.Next(1, 3); if (num_ == 1) { nome = "/WindowsPhoneGameCores;component/Media/Images/rosa2.png"; } if (num_ == 2) { nome = "/WindowsPhoneGameCores;component/Media/Images/rosa1.png"; } }
-            else if (numero == 82) { Random random = new Random(); int num_ = random.Next(1, 3); if (num_ == 1) { nome = "/WindowsPhoneGameCores;component/Media/Images/colorida2.png"; } if (num_ == 2) { nome = "/WindowsPhoneGameCores;component/Media/Images/colorida1.png"; } }
-            else if (numero == 92) { Random random = new Random(); int num_ = random.Next(1, 4); if (num_ == 1) { nome = "/WindowsPhoneGameCores;component/Media/Images/aranha2.png"; } 
+            else if (numero == 22){ int num_ = random.Next(1, 3); if (num_ == 1) { nome = "/WindowsPhoneGameCores;component/Media/Images/vermelha2.png"; } if (num_ == 2) { nome = "/WindowsPhoneGameCores;component/Media/Images/vermelha1.png"; } }
+            else if (numero == 32) { int num_ = random.Next(1, 3); if (num_ == 1) { nome = "/WindowsPhoneGameCores;component/Media/Images/azul2.png"; } if (num_ == 2) { nome = "/WindowsPhoneGameCores;component/Media/Images/azul1.png"; } }
+            else if (numero == 42) { int num_ = random.Next(1, 3); if (num_ == 1) { nome = "/WindowsPhoneGameCores;component/Media/Images/amarela2.png"; } if (num_ == 2) { nome = "/WindowsPhoneGameCores;component/Media/Images/amarela1.png"; } }
+            else if (numero == 52) { int num_ = random.Next(1, 3); if (num_ == 1) { nome = "/WindowsPhoneGameCores;component/Media/Images/verde2.png"; } if (num_ == 2) { nome = "/WindowsPhoneGameCores;component/Media/Images/verde1.png"; } }
+            else if (numero == 62) { int num_ = random.Next(1, 3); if (num_ == 1) { nome = "/WindowsPhoneGameCores;component/Media/Images/roxa2.png"; } if (num_ == 2) { nome = "/WindowsPhoneGameCores;component/Media/Images/roxa1.png"; } }
+            else if (numero == 72) { int num_ = random.Next(1, 3); if (num_ == 1) { nome = "/WindowsPhoneGameCores;component/Media/Images/rosa2.png"; } if (num_ == 2) { nome = "/WindowsPhoneGameCores;component/Media/Images/rosa1.png"; } }
+            else if (numero == 82) { int num_ = random.Next(1, 3); if (num_ == 1) { nome = "/WindowsPhoneGameCores;component/Media/Images/colorida2.png"; } if (num_ == 2) { nome = "/WindowsPhoneGameCores;component/Media/Images/colorida1.png"; } }
+            else if (numero == 92) { int num_ = random.Next(1, 4); if (num_ == 1) { nome = "/WindowsPhoneGameCores;component/Media/Images/aranha2.png"; } 
                 // Code 92 draws from 1 to 3 and maps to aranha2 to aranha4; aranha1 comes only
                 // from code 8.
                 if (num_ == 2) { nome = "/WindowsPhoneGameCores;component/Media/Images/aranha3.png"; }
