@@ -482,7 +482,7 @@ namespace ComboBUG
 
         /// <summary>
         /// Fires once. The first tick navigates with the final score and level, then stops the
-        /// timer.
+        /// timer. Restart and Back stop it when the player leaves the lost game first.
         /// </summary>
         private void timer_gameover_Tick(object sender, EventArgs e)
         {
@@ -646,6 +646,7 @@ namespace ComboBUG
             {
                 // The random query value gives each restart an address that differs from the
                 // current page's.
+                timer_gameover.Stop();
                 NavigationService.Navigate(new Uri(string.Format("/GamePage.xaml?rand=" + random.Next(Int32.MaxValue).ToString(), string.Empty), UriKind.Relative));
             }
         }
@@ -661,6 +662,7 @@ namespace ComboBUG
             {
                 // The Back key's own navigation is cancelled too, so that only this one runs.
                 e.Cancel = true;
+                timer_gameover.Stop();
                 NavigationService.Navigate(new Uri(string.Format("/MainPage.xaml", string.Empty), UriKind.Relative));
             }
         }

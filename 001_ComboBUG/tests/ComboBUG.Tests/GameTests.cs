@@ -108,7 +108,16 @@ namespace ComboBUG.Tests
             ((App)System.Windows.Application.Current).RootFrame.GoBack();
             Assert.Same(first, phone.Page);
             Assert.Equal(35, phone.Pieces().Count);
-            string shown = phone.Run("back");
+
+            // A game just lost and left, by Restart or by Back, stays left: GameOver does not open.
+            string shown = "";
+            foreach (string leave in new[] { "tap btRestart", "back" })
+            {
+                phone.Deal(i => i < 16 ? 8 : Play.Apart(i - 16));
+                phone.Run("tap WrapPanelPrincipal 0");
+                shown = phone.Run(leave) + phone.Run("wait 2000");
+                Assert.IsNotType<GameOver>(phone.Page);
+            }
             Assert.Contains("Do you really want to exit?", shown);
             Assert.IsType<MainPage>(phone.Page);
         }
