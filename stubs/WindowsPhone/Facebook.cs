@@ -73,6 +73,8 @@ namespace Facebook
 
     public class FacebookApiEventArgs : EventArgs
     {
+        /// <summary>Why the call failed; the feed stand-in keeps every post, so it is null there.</summary>
+        public Exception Error { get; internal set; }
     }
 
     public class FacebookClient

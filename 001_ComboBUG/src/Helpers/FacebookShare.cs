@@ -29,8 +29,9 @@ namespace Helpers
         private DispatcherTimer timeoutTimer;
 
         /// <summary>
-        /// Login starts as soon as the object is built. isCompleted turns true after the post, and
-        /// timeout turns true after 4 seconds without a page load or when the login is refused.
+        /// Login starts as soon as the object is built. isCompleted turns true after a posted share, and
+        /// timeout turns true after 4 seconds without a page load, when the login is refused or
+        /// when the post fails.
         /// </summary>
         public FacebookShare(WebBrowser browser, string link, string title, string description, string image)
         {
@@ -126,7 +127,8 @@ namespace Helpers
             if (timeout) return;
             // Unsubscribing keeps later navigations in the browser from posting again.
             browserAuth.Navigated -= FacebookLoginBrowser_Navigated;
-            isCompleted = true;
+            isCompleted = e.Error == null;
+            timeout = e.Error != null;
         }
     }
 }
