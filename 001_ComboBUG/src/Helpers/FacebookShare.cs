@@ -29,9 +29,9 @@ namespace Helpers
         private DispatcherTimer timeoutTimer;
 
         /// <summary>
-        /// Login starts as soon as the object is built. isCompleted turns true after a posted share, and
-        /// timeout turns true after 4 seconds without a page load, when the login is refused or
-        /// when the post fails.
+        /// Login starts as soon as the object is built. isCompleted turns true after a posted
+        /// share, and timeout turns true after 4 seconds without a page load, when the login is
+        /// refused or when the post fails.
         /// </summary>
         public FacebookShare(WebBrowser browser, string link, string title, string description, string image)
         {
