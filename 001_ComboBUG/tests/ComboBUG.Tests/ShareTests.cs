@@ -64,7 +64,9 @@ namespace ComboBUG.Tests
             Assert.Contains("Sorry! Facebook's server is not available", shown);
             Assert.Equal("Share your score on Facebook", phone.Find<Button>("btshare").Content);
 
+            // Facebook's sign-in refuses an app with no id.
             phone.Run("network on");
+            string appId = Helpers.FacebookShare.AppId;
             Helpers.FacebookShare.AppId = "";
             try
             {
@@ -72,7 +74,7 @@ namespace ComboBUG.Tests
             }
             finally
             {
-                Helpers.FacebookShare.AppId = "YOUR_FACEBOOK_APP_ID";
+                Helpers.FacebookShare.AppId = appId;
             }
             Assert.Contains("Sorry! Facebook's server is not available", shown);
             Assert.Equal("Share your score on Facebook", phone.Find<Button>("btshare").Content);
